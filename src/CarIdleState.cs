@@ -1,0 +1,6 @@
+/// <summary>
+/// 汽车空闲
+/// </summary>
+public class CarIdleState : CarBaseState
+{
+}

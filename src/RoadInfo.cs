@@ -1,0 +1,19 @@
+using System;
+using UnityEngine;
+/// <summary>
+/// 路口，路段信息块
+/// </summary>
+[Serializable]
+public class RoadInfo
+{
+    /// <summary>
+    /// Marks a target as one of a node's four road parts.
+    /// </summary>
+    public RoadNode roadNode;
+    public ERoadPartType roadPartType;
+
+    public Vector3 GetInfoPos()
+    {
+        return roadNode.GetNodeTargetPos(roadPartType);
+    }
+}
