@@ -1,0 +1,59 @@
+// What a player does with the screen and the stick, for the console program and the tests.
+using System.Linq;
+using System.Text;
+using BlackHole;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class Host
+{
+    public const float FrameTime = 1f / 30;
+
+    public static void Wait(float seconds)
+    {
+        for (var i = 0; i < (int) System.Math.Round(seconds / FrameTime); i++) EngineLoop.Frame(FrameTime);
+    }
+
+    /// <summary>False when no active object of that name has the widget.</summary>
+    public static bool Click(string name) => Use<Button>(name, b => b.onClick.Invoke());
+
+    public static bool Type(string name, string text) => Use<InputField>(name, f => f.text = text);
+
+    public static void Move(float x, float z)
+    {
+        Input.SetAxis("Horizontal", x);
+        Input.SetAxis("Vertical", z);
+    }
+
+    public static bool Drag(string name, float dx) => Use<ScrollRect>(name, s =>
+    {
+        var drag = new PointerEventData { delta = new Vector2(dx, 0) };
+        s.OnDrag(drag);
+        s.OnEndDrag(drag);
+    });
+
+    private static bool Use<T>(string name, System.Action<T> action) where T : Component
+    {
+        var widget = Object.FindObjectsOfType<T>().FirstOrDefault(w => w.name == name);
+        if (widget == null) return false;
+        action(widget);
+        return true;
+    }
+
+    /// <summary>Each active text, input field and slider, then each hole.</summary>
+    public static string Show()
+    {
+        var screen = new StringBuilder();
+        foreach (var widget in Object.FindObjectsOfType<Component>())
+        {
+            var value = widget is Text t ? t.text : widget is InputField f ? f.text : widget is Slider s ? s.value.ToString("0.00") : null;
+            if (value != null) screen.AppendLine($"{widget.name}: {value}");
+        }
+        foreach (var hole in PlayerPool.GetPlayers())
+        {
+            screen.AppendLine($"hole {hole.PlayerName}: level {hole.HoleLevel}, score {hole.Score}, radius {hole.HoleRadius}{(hole.IsDead ? ", dead" : "")}");
+        }
+        return screen.ToString();
+    }
+}

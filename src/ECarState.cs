@@ -1,0 +1,7 @@
+public enum ECarState
+{
+    Empty,
+    Idle,
+    FindWay,
+    Run
+}

@@ -1,0 +1,7 @@
+public enum EPersonState
+{
+    Empty,
+    Idle,
+    Walk,
+    Run
+}

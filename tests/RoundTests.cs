@@ -1,0 +1,160 @@
+using System.Linq;
+using BlackHole;
+using KEngine.UI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class RoundTests : GameTest
+{
+    [Fact]
+    public void BootShowsTheSavedProfile()
+    {
+        PlayerPrefs.SetInt("MaxScore", 120);
+        PlayerPrefs.SetString("PlayerName", "Ann");
+        PlayerPrefs.SetInt("PlayerLevel", 8);
+        PlayerPrefs.SetInt("PlayerCurExp", 225);
+        PlayerPrefs.SetInt("CurSkin", 3);
+
+        Boot();
+
+        Assert.Equal("BEST:120", Text("Lab_MaxScore"));
+        Assert.Equal("Ann", Find<InputField>("Input_Name").text);
+        // Level 8 is badge 3 with 2 stars; its exp bar is 225 of 450.
+        var badges = Find<Transform>("Tr_Bedge");
+        Assert.Equal(new[] { "3" }, Enumerable.Range(0, 5).Select(badges.GetChild).Where(b => b.gameObject.activeSelf).Select(b => b.name));
+        Assert.Equal(2, Enumerable.Range(0, 5).Count(i => badges.Find("3").GetChild(i).gameObject.activeSelf));
+        Assert.Equal(0.5f, Find<Slider>("Slider_Exp").value, 3);
+        var preview = Find<BasePlayer>("HoleShow");
+        Assert.Equal(new Color(1, 215 / 255f, 0), preview.SkinColor);
+        Assert.Equal(preview.SkinColor, preview.Skin.SkinObj.GetComponent<MeshRenderer>().materials[0].color);
+        Assert.Contains("[Ads] show banner", Output.ToString());
+    }
+
+    [Fact]
+    public void StartCountsDownThenRunsTheRoundClock()
+    {
+        Boot();
+        Host.Type("Input_Name", "Zed");
+        Host.Click("Btn_Start");
+        Assert.Equal("Zed", PlayerPrefs.GetString("PlayerName"));
+        Assert.Contains("[Ads] hide banner", Output.ToString());
+        Assert.Equal(6, PlayerPool.GetPlayers().Count);
+
+        foreach (var count in new[] { "3", "2", "1" })
+        {
+            Host.Wait(1);
+            Assert.Equal(count, Text("Lab_StartGameDownTime"));
+        }
+        Host.Wait(2);
+        Assert.Null(Find<Transform>("Obj_StartGame"));
+        Assert.Equal("01:59", Text("Lab_DownTime"));
+
+        Host.Wait(59);
+        Assert.Equal("60s", Text("RestTimeTipsLabel"));
+        Host.Wait(30);
+        Assert.Equal("30s", Text("RestTimeTipsLabel"));
+        Assert.Null(Find<Text>("Lab_RestTimeTips"));
+        Host.Wait(20);
+        Assert.Equal("00:10", Text("Lab_RestTimeTips"));
+
+        // The ranking: the leader wears the crown, the player's row is in its colour.
+        var players = PlayerPool.GetPlayers();
+        Assert.True(players[0].HuangguanObj.activeSelf);
+        Assert.All(players.Skip(1), p => Assert.False(p.HuangguanObj.activeSelf));
+        var player = SceneMgr.Instance.Player;
+        var rows = Find<Transform>("Tr_Players");
+        var row = rows.GetChild(System.Math.Min(players.IndexOf(player), 3));
+        Assert.Equal($"{players.IndexOf(player) + 1} - {player.Score}pts  Zed", row.Find("LabScore").GetComponent<Text>().text);
+        Assert.Equal(new Color(player.SkinColor.r, player.SkinColor.g, player.SkinColor.b, 0.7058824f), row.Find("ColorImage").GetComponent<Image>().color);
+    }
+
+    [Fact]
+    public void PlayerSteersSwallowsScoresAndLevelsUp()
+    {
+        var sceneMgr = StartRound();
+        ParkRobots();
+        var player = sceneMgr.Player;
+        var bench = sceneMgr.Buildings.GetComponentsInChildren<BaseBuilding>().First(b => b.Level == 1).transform;
+        var kiosk = sceneMgr.Buildings.GetComponentsInChildren<BaseBuilding>().First(b => b.Level == 2).transform;
+        player.transform.position = kiosk.position + new Vector3(-4, 0, 0);
+
+        // Too small for the kiosk: the hole passes over it.
+        Host.Move(1, 0);
+        Host.Wait(0.8f);
+        Host.Move(0, 0);
+        Assert.Equal(kiosk.position.x + 4, player.transform.position.x, 0);
+        Assert.True(kiosk.gameObject.activeSelf);
+
+        player.Score = 4;
+        player.transform.position = bench.position + new Vector3(0, 0, -3);
+        Host.Move(0, 1);
+        Host.Wait(0.2f);
+        Host.Move(0, 0);
+        Assert.False(bench.gameObject.activeSelf);
+        Assert.Equal("+1", Find<Transform>("FlapText").GetComponentInChildren<Text>().text);
+        Assert.Contains("[Device] vibrate 50 ms", Output.ToString());
+        // 5 points reach level 2: bigger and faster, and the HUD says so.
+        Assert.Equal(2, player.HoleLevel);
+        Assert.Equal(11, player.MoveSpeed);
+        Assert.NotNull(Find<Transform>("Tr_HoleUp"));
+        Host.Wait(0.6f);
+        Assert.Equal(Vector3.one * 3, player.transform.localScale);
+        Assert.Null(Find<Transform>("Tr_HoleUp"));
+        Assert.Null(Find<Transform>("FlapText"));
+
+        player.transform.position = kiosk.position + new Vector3(-4, 0, 0);
+        Host.Move(1, 0);
+        Host.Wait(0.5f);
+        Assert.False(kiosk.gameObject.activeSelf);
+        Assert.Equal(9, player.Score);
+        Assert.Equal(0.4f, player.Skin.CurExpImage.fillAmount, 3);
+    }
+
+    [Fact]
+    public void RobotsHeadForWhatTheyCanSwallow()
+    {
+        var sceneMgr = StartRound();
+        var robot = Robots()[0];
+        Host.Wait(5);
+        Assert.True(robot.Score > 0);
+        Assert.All(robot.ChaseBuildings, b => Assert.True(b.GetComponent<BaseBuilding>().Level <= robot.HoleLevel));
+        var nearest = robot.ChaseBuildings.OrderBy(b => Vector3.Distance(b.position, robot.transform.position)).First();
+        var before = Vector3.Distance(nearest.position, robot.transform.position);
+        Host.Wait(0.2f);
+        Assert.True(!nearest.gameObject.activeSelf || Vector3.Distance(nearest.position, robot.transform.position) < before);
+    }
+
+    [Fact]
+    public void BigHolesEatSmallOnesAndThePlayerComesBack()
+    {
+        var sceneMgr = StartRound();
+        ParkRobots();
+        var player = sceneMgr.Player;
+        var victim = Robots()[0];
+        player.SetHole(3);
+        victim.transform.position = player.transform.position + new Vector3(0.5f, 0, 0);
+        Host.Wait(Host.FrameTime);
+        Assert.True(victim.IsDead);
+        Assert.Equal(5, player.Score);
+        Assert.Equal(1, player.KillCount);
+        Assert.Equal("Kills: 1", Text("Lab_KillCount"));
+        Assert.Equal("Eat hole +5", Text("Lab_KillPlayerTips"));
+        Assert.Equal(victim.SkinColor, Find<Text>("Lab_KillPlayerTips").color);
+        Host.Wait(1.1f);
+        Assert.Null(Find<Text>("Lab_KillPlayerTips"));
+
+        var killer = Robots()[1];
+        killer.SetHole(5);
+        killer.transform.position = player.transform.position;
+        Host.Wait(Host.FrameTime);
+        Assert.True(player.IsDead);
+        Assert.Equal($"You have been eaten by <color=#{killer.HoleColor}><size=48>{killer.PlayerName}</size></color>", Text("KilledLabel"));
+        Assert.True(sceneMgr.FollowCamera.GreyImage.activeSelf);
+        killer.transform.position = new Vector3(-500, 0, -500);
+        Host.Wait(5);
+        Assert.False(player.IsDead);
+        Assert.False(sceneMgr.FollowCamera.GreyImage.activeSelf);
+        Assert.Null(Find<Text>("KilledLabel"));
+    }
+}
