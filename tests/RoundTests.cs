@@ -4,6 +4,7 @@ using KEngine.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class RoundTests : GameTest
 {
@@ -156,5 +157,61 @@ public class RoundTests : GameTest
         Assert.False(player.IsDead);
         Assert.False(sceneMgr.FollowCamera.GreyImage.activeSelf);
         Assert.Null(Find<Text>("KilledLabel"));
+    }
+
+    [Fact]
+    public void ResultsRankSaveAndLeadBackToTheMenu()
+    {
+        PlayerPrefs.SetInt("PlayerCurExp", 80);
+        PlayerPrefs.SetInt("MaxScore", 10);
+        PlayerPrefs.SetInt("Skin12", 9);
+        var sceneMgr = StartRound();
+        var player = sceneMgr.Player;
+        var leader = Robots()[0];
+        var swallowed = sceneMgr.Buildings.GetChild(0).gameObject;
+        swallowed.SetActive(false);
+        Host.Wait(119);
+        player.Score = 500;
+        player.LouCount = 3;
+        player.CarCount = 2;
+        player.KillCount = 1;
+        leader.Score = 1000;
+        Host.Wait(1.5f);
+
+        Assert.Equal(0, Time.timeScale);
+        Assert.Equal("Silver Swallower", Text("Lab_Title"));
+        var rows = Find<Transform>("Tr_ItemGrid");
+        Assert.Equal($"1000pts  {leader.PlayerName}", rows.Find("0/LabScore").GetComponent<Text>().text);
+        Assert.Equal(leader.SkinColor, rows.Find("0/LabScore").GetComponent<Text>().color);
+        Assert.Equal("500pts  Bob", rows.Find("1/LabScore").GetComponent<Text>().text);
+        Assert.Equal(Color.white, rows.Find("1/LabScore").GetComponent<Text>().color);
+        Assert.True(rows.Find("1/BlockImage").gameObject.activeSelf);
+        Assert.Equal(2, sceneMgr.lastRank);
+        // The best score and the counters only ever rise.
+        Assert.Equal(500, PlayerPrefs.GetInt("MaxScore"));
+        Assert.Equal(9, PlayerPrefs.GetInt("Skin12"));
+        Assert.Equal(2, PlayerPrefs.GetInt("Skin13"));
+        Assert.Equal(1, PlayerPrefs.GetInt("Skin16"));
+        // Second place is worth 40 exp: 80 + 40 reaches level 2 with 20 over.
+        Assert.Equal(2, PlayerPrefs.GetInt("PlayerLevel"));
+        Assert.Equal(20, PlayerPrefs.GetInt("PlayerCurExp"));
+
+        Host.Click("Btn_Share");
+        Assert.Contains("分享奖励翻倍", Output.ToString());
+        Host.Click("Btn_Continue");
+        Host.Wait(Host.FrameTime);
+        Assert.Contains("[Ads] show continue-interstitial", Output.ToString());
+        Assert.Null(Find<Transform>("Tr_ItemGrid"));
+        Assert.Equal(1, Time.timeScale);
+        Assert.Equal("BEST:500", Text("Lab_MaxScore"));
+        Assert.Empty(PlayerPool.GetPlayers());
+        Assert.True(player == null);
+        Assert.True(swallowed.activeSelf);
+        Assert.Equal(20f / 150, Find<Slider>("Slider_Exp").value, 3);
+        Assert.Equal("Lv.2", Text("Lab_Level"));
+        Assert.Equal("Pebble 1", Text("Lab_CurLevel"));
+        Assert.Equal("Pebble 2", Text("Lab_NextLevel"));
+        Host.Click("Btn_X");
+        Assert.Null(Find<Text>("Lab_Level"));
     }
 }
