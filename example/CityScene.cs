@@ -93,7 +93,7 @@ public static class CityScene
             building.AddComponent<BaseBuilding>();
         }
 
-        var garbage = Child(city, "HoleGarbageCollect", new Vector3(0, -100, 0));
+        var garbage = Child(city, "HoleGarbageCollect", new Vector3(0, -40, 0));
         garbage.transform.localScale = new Vector3(400, 10, 400);
         garbage.AddComponent<BoxCollider>().isTrigger = true;
         garbage.AddComponent<HoleGarbageCollect>().garbageNameSet = new List<string> { "(Clone)" };

@@ -1,0 +1,145 @@
+using System;
+using System.Linq;
+using BlackHole;
+using KEngine;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class CityTests : GameTest
+{
+    private static CarActor[] Cars() => Object.FindObjectsOfType<CarActor>();
+
+    [Fact]
+    public void HoldersSpawnCarsThatDriveNodeToNodeAndReuseParkedOnes()
+    {
+        Boot();
+        var map = CarMapManager.Instance;
+        Assert.Equal(new Vector3(3.4f, 0, -3.4f), map.GetRoadNode(0, 0).transform.Find("Node10").localPosition);
+        Host.Wait(3.1f);
+        Assert.Equal(2, Cars().Length);
+
+        var car = Cars()[0];
+        var visited = 0;
+        for (var frame = 0; frame < 300; frame++)
+        {
+            var (from, to) = (car.currentInfo.roadNode, car.nextInfo.roadNode);
+            Assert.InRange(Math.Abs(from.x - to.x) + Math.Abs(from.y - to.y), 0, 1);
+            Host.Wait(Host.FrameTime);
+            if (car.currentInfo.roadNode != from || car.currentInfo.roadPartType != car.nextInfo.roadPartType) visited++;
+        }
+        Assert.True(visited > 1);
+
+        Host.Wait(10);
+        Assert.Equal(10, map.carParent.childCount);
+        Assert.Equal(10, Cars().Length);
+
+        // A hidden car waits 5 s in the pool before it drives again; no new car is made meanwhile.
+        car.gameObject.SetActive(false);
+        Host.Wait(3);
+        Assert.False(car.gameObject.activeSelf);
+        Host.Wait(6);
+        Assert.True(car.gameObject.activeSelf);
+        Assert.Equal(10, map.carParent.childCount);
+
+        // A car that fell off the map is taken away at the next check.
+        var fallen = Cars()[1];
+        fallen.transform.position = new Vector3(0, -200, 0);
+        for (var frame = 0; frame < 12 * 30 && fallen.gameObject.activeSelf; frame++) Host.Wait(Host.FrameTime);
+        Assert.False(fallen.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void RoadPartsOfferTheirExitsAndTurnAtTheEdge()
+    {
+        Boot();
+        var map = CarMapManager.Instance;
+        string[] Outcomes(int x, int y, ERoadPartType part) => Enumerable.Range(0, 60)
+            .Select(_ => map.ToNextRoadNode(map.GetRoadNode(x, y), part))
+            .Select(i => $"{i.roadNode.x},{i.roadNode.y}:{i.roadPartType}").Distinct().OrderBy(s => s).ToArray();
+
+        // Node11 leaves along z or x, into either lane of the next node.
+        Assert.Equal(new[] { "1,2:Node01", "1,2:Node11", "2,1:Node10", "2,1:Node11" }, Outcomes(1, 1, ERoadPartType.Node11));
+        // At the top edge the z exit turns within the node; the top-right corner takes cars from the left on Node10 only.
+        Assert.Equal(new[] { "1,2:Node01", "2,2:Node10" }, Outcomes(1, 2, ERoadPartType.Node11));
+        // In the bottom-left corner Node00 can only turn.
+        Assert.Equal(new[] { "0,0:Node10" }, Outcomes(0, 0, ERoadPartType.Node00));
+    }
+
+    [Fact]
+    public void CarsStopUnderBigHolesUntilTheLastLeaves()
+    {
+        var sceneMgr = StartRound(wait: 3.2f);
+        ParkRobots();
+        sceneMgr.Player.transform.position = new Vector3(-500, 0, -500);
+        var car = Cars()[0];
+        car.GetComponent<BaseBuilding>().Level = 3;
+        var robots = Robots();
+        foreach (var robot in robots) robot.MoveSpeed = 0;
+        robots[0].HoleLevel = robots[1].HoleLevel = 2;
+
+        robots[2].transform.position = car.transform.position;
+        Host.Wait(Host.FrameTime);
+        Assert.Equal(ECarState.Run, car.currentState);
+        robots[2].transform.position = new Vector3(900, 0, 900);
+
+        robots[0].transform.position = robots[1].transform.position = car.transform.position;
+        Host.Wait(Host.FrameTime);
+        var stopped = car.transform.position;
+        Host.Wait(0.5f);
+        Assert.Equal(ECarState.Empty, car.currentState);
+        Assert.Equal(stopped, car.transform.position);
+
+        robots[0].transform.position = new Vector3(700, 0, 700);
+        Host.Wait(0.5f);
+        Assert.Equal(stopped, car.transform.position);
+        robots[1].transform.position = new Vector3(800, 0, 800);
+        Host.Wait(0.5f);
+        Assert.Equal(ECarState.Run, car.currentState);
+        Assert.NotEqual(stopped, car.transform.position);
+    }
+
+    [Fact]
+    public void PeopleWalkTheirLoopRunFromHolesAndComeBack()
+    {
+        Boot();
+        Host.Wait(3.1f);
+        var person = Object.FindObjectsOfType<PersonActor>().Single();
+        var animator = person.GetComponentInChildren<Animator>();
+        Assert.Equal(EPersonState.Walk, person.currentState);
+        Assert.Equal("Walk", animator.stateName);
+        // From waypoint to waypoint of the holder's square at walking speed.
+        var corners = new[] { new Vector3(-8, 0, 8), new Vector3(8, 0, 8), new Vector3(8, 0, -8), new Vector3(-8, 0, -8) };
+        var reached = new System.Collections.Generic.HashSet<Vector3>();
+        for (var frame = 0; frame < 600; frame++)
+        {
+            var before = person.transform.position;
+            Host.Wait(Host.FrameTime);
+            Assert.InRange(Vector3.Distance(before, person.transform.position), 0, 2f / 30 + 1e-4);
+            reached.UnionWith(corners.Where(c => Vector3.Distance(c, person.transform.position) < 0.1f));
+        }
+        Assert.True(reached.Count >= 2);
+
+        Host.Click("Btn_Start");
+        Host.Wait(0.1f);
+        ParkRobots();
+        var player = SceneMgr.Instance.Player;
+        player.transform.position = person.transform.position + new Vector3(15, 0, 0);
+        Host.Wait(3);
+        Assert.Equal(EPersonState.Run, person.currentState);
+        Assert.Equal("Run", animator.stateName);
+        player.transform.position = new Vector3(-500, 0, 0);
+        Host.Wait(3);
+        Assert.Equal(EPersonState.Walk, person.currentState);
+
+        // Fallen into the collector below the map, the person is gone; the next comes 3 s later.
+        person.transform.position = new Vector3(0, -40, 0);
+        Host.Wait(Host.FrameTime);
+        Assert.True(person == null);
+        Host.Wait(2.5f);
+        Assert.Empty(Object.FindObjectsOfType<PersonActor>());
+        Host.Wait(1);
+        Assert.Single(Object.FindObjectsOfType<PersonActor>());
+    }
+}
