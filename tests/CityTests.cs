@@ -142,4 +142,80 @@ public class CityTests : GameTest
         Host.Wait(1);
         Assert.Single(Object.FindObjectsOfType<PersonActor>());
     }
+
+    [Fact]
+    public void CameraFadesWhatHidesThePlayerAndPointsAtRivalsOffScreen()
+    {
+        var sceneMgr = StartRound(wait: 0.2f);
+        ParkRobots();
+        var player = sceneMgr.Player;
+        var camera = Find<Camera>("Main Camera").transform;
+        var office = sceneMgr.Buildings.Find("4002_Office");
+        var material = office.GetComponent<MeshRenderer>().materials[0];
+        Host.Wait(Host.FrameTime);
+        office.position = (camera.position + player.transform.position) / 2;
+        Host.Wait(Host.FrameTime);
+        Assert.Equal("Mobile/Diffuse Alpha", material.shader.name);
+        Assert.Equal((Color) new Color32(112, 124, 174, 61), material.color);
+        office.position = new Vector3(20, 0, -20);
+        Host.Wait(Host.FrameTime);
+        Assert.Equal("Mobile/Diffuse", material.shader.name);
+
+        // One arrow a rival, in its colour, at the screen's edge pointing its way; none in view.
+        var rival = Robots()[0];
+        var canvas = UiRoot.uiRoot.UiCanvas.transform;
+        Transform Arrow() => Enumerable.Range(0, canvas.childCount).Select(canvas.GetChild)
+            .Single(a => a.name == "Arrow(Clone)" && a.GetComponentsInChildren<Image>(true)[0].color == rival.SkinColor);
+        rival.transform.position = player.transform.position + new Vector3(100, 0, 0);
+        Host.Wait(Host.FrameTime);
+        Assert.True(Arrow().gameObject.activeSelf);
+        Assert.Equal(270, Arrow().eulerAngles.z, 1);
+        Assert.Equal(new Vector3(540, 0, 0), ((RectTransform) Arrow()).anchoredPosition3D);
+        rival.transform.position = player.transform.position + new Vector3(2, 0, 5);
+        Host.Wait(Host.FrameTime);
+        Assert.False(Arrow().gameObject.activeSelf);
+
+        Host.Wait(124);
+        Assert.DoesNotContain(Enumerable.Range(0, canvas.childCount).Select(canvas.GetChild), a => a.name == "Arrow(Clone)");
+    }
+
+    [Fact]
+    public void BuildingsTakeTheirLevelsSinkAndJoinTheChaseListByLevel()
+    {
+        var sceneMgr = Boot();
+        var level = sceneMgr.Buildings.GetComponentsInChildren<BaseBuilding>().ToLookup(b => b.name.Substring(0, 4), b => b.Level);
+        Assert.Equal(new[] { 1, 2, 3, 4 }, new[] { "1001", "2001", "3011", "4002" }.Select(code => level[code].First()));
+        Assert.Equal(19, BuildingPool.GetEateBuildings(2).Count);
+
+        var bench = sceneMgr.Buildings.Find("1001_Bench");
+        var body = bench.GetComponent<Rigidbody>();
+        var pulled = body.addedForce;
+        Host.Wait(Host.FrameTime);
+        Assert.Equal(new Vector3(0, -200, 0), body.addedForce - pulled);
+        bench.position = new Vector3(0, 2, 0);
+        Assert.Equal(18, BuildingPool.GetEateBuildings(2).Count);
+        bench.position = new Vector3(0, -61, 0);
+        Host.Wait(Host.FrameTime);
+        Assert.False(bench.gameObject.activeSelf);
+
+        // Dropped from above, an object takes its level on landing: a building's below it, else its own.
+        var lamp = sceneMgr.Buildings.Find("1002_Lamp").position;
+        var hotel = new GameObject("4003_Hotel") { tag = "building" };
+        hotel.SetActive(false);
+        hotel.transform.position = lamp + new Vector3(0, 8, 0);
+        hotel.transform.localScale = Vector3.one * 2;
+        hotel.AddComponent<BoxCollider>();
+        var landed = hotel.AddComponent<BaseBuilding>();
+        hotel.SetActive(true);
+        Assert.Equal(0, landed.Level);
+        hotel.transform.position = lamp + new Vector3(0, 1, 0);
+        Host.Wait(Host.FrameTime);
+        Assert.Equal(1, landed.Level);
+        hotel.transform.position = new Vector3(300, 1, 300);
+        var ground = new GameObject("Ground");
+        ground.transform.position = new Vector3(300, 0, 300);
+        ground.AddComponent<BoxCollider>();
+        Host.Wait(Host.FrameTime);
+        Assert.Equal(4, landed.Level);
+    }
 }
