@@ -41,7 +41,7 @@ public static class Host
         return true;
     }
 
-    /// <summary>Each active text, input field and slider, then each hole.</summary>
+    /// <summary>Each active text, input field and slider, then each hole, the menu's preview too.</summary>
     public static string Show()
     {
         var screen = new StringBuilder();
@@ -50,9 +50,9 @@ public static class Host
             var value = widget is Text t ? t.text : widget is InputField f ? f.text : widget is Slider s ? s.value.ToString("0.00") : null;
             if (value != null) screen.AppendLine($"{widget.name}: {value}");
         }
-        foreach (var hole in PlayerPool.GetPlayers())
+        foreach (var hole in Object.FindObjectsOfType<BasePlayer>().OrderByDescending(h => h.Score))
         {
-            screen.AppendLine($"hole {hole.PlayerName}: level {hole.HoleLevel}, score {hole.Score}, radius {hole.HoleRadius}{(hole.IsDead ? ", dead" : "")}");
+            screen.AppendLine($"hole {hole.name}: level {hole.HoleLevel}, score {hole.Score}, radius {hole.HoleRadius}, colour {hole.HoleColor}{(hole.IsDead ? ", dead" : "")}");
         }
         return screen.ToString();
     }

@@ -26,7 +26,12 @@ public abstract class GameTest : IDisposable
         Console.SetOut(Output);
     }
 
-    public void Dispose() => Console.SetOut(_console);
+    /// <summary>An exception in a script is logged and the frame goes on, as in Unity; here it fails the test.</summary>
+    public void Dispose()
+    {
+        Console.SetOut(_console);
+        Assert.DoesNotContain("[Exception]", Output.ToString());
+    }
 
     /// <summary>The example's scene, after its first frame: the menu is open.</summary>
     protected static SceneMgr Boot()

@@ -32,7 +32,6 @@ namespace BlackHole
                     mat.color = color;
                 }
             }
-            CurExpImage.color = color;
         }
     }
 }

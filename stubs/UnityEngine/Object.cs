@@ -30,7 +30,7 @@ namespace UnityEngine
 
         public static bool operator !=(Object x, Object y) => !(x == y);
         public static implicit operator bool(Object o) => !(o is null) && !o.destroyed;
-        public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
+        public override bool Equals(object other) => other is null ? destroyed : ReferenceEquals(this, other);
         public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name;
 
