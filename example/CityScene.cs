@@ -69,7 +69,7 @@ public static class CityScene
         }
 
         var buildings = Child(city, "Buildings", Vector3.zero);
-        // Four blocks between the roads: a building in the middle, a prop at each corner, a kiosk on
+        // Four blocks between the roads: a building in the middle, props at two corners, a kiosk on
         // three of them; two big buildings outside the grid.
         var lots = new List<(string name, float x, float z, Vector3 size)>
         {
@@ -78,9 +78,10 @@ public static class CityScene
             ("2001_Kiosk", 20, 32, Vector3.one * 2), ("2002_Stall", -20, 32, Vector3.one * 2), ("2001_Kiosk", -20, -8, Vector3.one * 2)
         };
         var props = new[] { "1001_Bench", "1002_Lamp", "1003_Hydrant", "1004_Tree" };
-        for (var i = 0; i < 16; i++)
+        for (var i = 0; i < 8; i++)
         {
-            lots.Add((props[i % 4], (i / 8 * 2 - 1) * 20 + (i % 2 * 2 - 1) * 12, (i / 4 % 2 * 2 - 1) * 20 + (i / 2 % 2 * 2 - 1) * 12, Vector3.one));
+            var corner = (i % 2 * 2 - 1) * 12;
+            lots.Add((props[i % 4], (i / 4 * 2 - 1) * 20 + corner, (i / 2 % 2 * 2 - 1) * 20 + corner, Vector3.one));
         }
         foreach (var lot in lots)
         {

@@ -87,7 +87,7 @@ public class RoundTests : GameTest
         Assert.Equal(kiosk.position.x + 4, player.transform.position.x, 0);
         Assert.True(kiosk.gameObject.activeSelf);
 
-        player.Score = 4;
+        player.Score = 2;
         player.transform.position = bench.position + new Vector3(0, 0, -3);
         Host.Move(0, 1);
         Host.Wait(0.2f);
@@ -95,7 +95,7 @@ public class RoundTests : GameTest
         Assert.False(bench.gameObject.activeSelf);
         Assert.Equal("+1", Find<Transform>("FlapText").GetComponentInChildren<Text>().text);
         Assert.Contains("[Device] vibrate 50 ms", Output.ToString());
-        // 5 points reach level 2: bigger and faster, and the HUD says so.
+        // 3 points reach level 2: bigger and faster, and the HUD says so.
         Assert.Equal(2, player.HoleLevel);
         Assert.Equal(11, player.MoveSpeed);
         Assert.NotNull(Find<Transform>("Tr_HoleUp"));
@@ -108,8 +108,20 @@ public class RoundTests : GameTest
         Host.Move(1, 0);
         Host.Wait(0.5f);
         Assert.False(kiosk.gameObject.activeSelf);
-        Assert.Equal(9, player.Score);
-        Assert.Equal(0.4f, player.Skin.CurExpImage.fillAmount, 3);
+        Assert.Equal(7, player.Score);
+        Assert.Equal(4f / 9, player.Skin.CurExpImage.fillAmount, 3);
+
+        // Cars, people and police are counted for the skin goals.
+        var car = Object.FindObjectsOfType<CarActor>().First();
+        player.transform.position = car.transform.position;
+        Host.Wait(Host.FrameTime);
+        Assert.False(car.gameObject.activeSelf);
+        Assert.Equal(12, player.Score);
+        var police = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Police"));
+        police.AddComponent<BaseBuilding>();
+        police.transform.position = player.transform.position;
+        Host.Wait(Host.FrameTime);
+        Assert.Equal((1, 1, 1, 0), (player.CarCount, player.PeopleCount, player.PoliceCount, player.LouCount));
     }
 
     [Fact]
