@@ -85,6 +85,7 @@ public class RoundTests : GameTest
         Host.Wait(0.8f);
         Host.Move(0, 0);
         Assert.Equal(kiosk.position.x + 4, player.transform.position.x, 0);
+        Assert.Equal(player.transform.position, sceneMgr.FollowCamera.transform.position);
         Assert.True(kiosk.gameObject.activeSelf);
 
         player.Score = 2;
@@ -127,8 +128,12 @@ public class RoundTests : GameTest
     [Fact]
     public void RobotsHeadForWhatTheyCanSwallow()
     {
-        var sceneMgr = StartRound();
+        StartRound();
         var robot = Robots()[0];
+        // With nothing left to chase, a robot asks the pool again.
+        robot.ChaseBuildings.Clear();
+        Host.Wait(Host.FrameTime);
+        Assert.NotEmpty(robot.ChaseBuildings);
         Host.Wait(5);
         Assert.True(robot.Score > 0);
         Assert.All(robot.ChaseBuildings, b => Assert.True(b.GetComponent<BaseBuilding>().Level <= robot.HoleLevel));

@@ -43,7 +43,7 @@ namespace DG.Tweening
         internal abstract float LoopDuration { get; }
         internal abstract bool TargetGone { get; }
 
-        /// <summary>Shows the tween at a time within one loop.</summary>
+        /// <summary>Shows the tween at a time within one loop; started is still false the first time.</summary>
         internal abstract void Render(float loopTime);
 
         internal float FullDuration => loops < 0 ? float.PositiveInfinity : LoopDuration * loops;
@@ -51,12 +51,12 @@ namespace DG.Tweening
         /// <summary>Shows the tween at a time from its start; odd Yoyo loops play backwards.</summary>
         internal void Goto(float time)
         {
-            started = true;
             lastTime = time;
             var duration = LoopDuration;
             var loop = time >= FullDuration || duration <= 0 ? Math.Max(loops, 1) - 1 : (int) (time / duration);
             var loopTime = Math.Min(time - loop * duration, duration);
             Render(loopType == LoopType.Yoyo && loop % 2 == 1 ? duration - loopTime : loopTime);
+            started = true;
         }
 
         /// <summary>Advances the tween; true once it has finished or lost its target.</summary>
@@ -79,7 +79,6 @@ namespace DG.Tweening
         private readonly Action<Vector3> _setter;
         private readonly float _duration;
         private Vector3 _start, _end;
-        private bool _captured;
 
         internal Tweener(Object target, Func<Vector3> getter, Action<Vector3> setter, Vector3 end, float duration)
         {
@@ -95,9 +94,8 @@ namespace DG.Tweening
 
         internal override void Render(float loopTime)
         {
-            if (!_captured)
+            if (!started)
             {
-                _captured = true;
                 _start = _getter();
                 if (relative) _end += _start;
             }
