@@ -33,15 +33,18 @@ public static class Host
         s.OnEndDrag(drag);
     });
 
+    /// <summary>The input comes in during a frame, which then runs to its end.</summary>
     private static bool Use<T>(string name, System.Action<T> action) where T : Component
     {
         var widget = Object.FindObjectsOfType<T>().FirstOrDefault(w => w.name == name);
         if (widget == null) return false;
         action(widget);
+        EngineLoop.Frame(FrameTime);
         return true;
     }
 
-    /// <summary>Each active text, input field and slider, then each hole, the menu's preview too.</summary>
+    /// <summary>Each active text, input field and slider, then each hole, the menu's preview too,
+    /// with where it stands on the ground (x, z).</summary>
     public static string Show()
     {
         var screen = new StringBuilder();
@@ -52,7 +55,8 @@ public static class Host
         }
         foreach (var hole in Object.FindObjectsOfType<BasePlayer>().OrderByDescending(h => h.Score))
         {
-            screen.AppendLine($"hole {hole.name}: level {hole.HoleLevel}, score {hole.Score}, radius {hole.HoleRadius}, colour {hole.HoleColor}{(hole.IsDead ? ", dead" : "")}");
+            var at = hole.transform.position;
+            screen.AppendLine($"hole {hole.name}: level {hole.HoleLevel}, score {hole.Score}, radius {hole.HoleRadius}, colour {hole.HoleColor}, at {at.x:0.0},{at.z:0.0}{(hole.IsDead ? ", dead" : "")}");
         }
         return screen.ToString();
     }

@@ -216,7 +216,6 @@ public class RoundTests : GameTest
         Host.Click("Btn_Share");
         Assert.Contains("分享奖励翻倍", Output.ToString());
         Host.Click("Btn_Continue");
-        Host.Wait(Host.FrameTime);
         Assert.Contains("[Ads] show continue-interstitial", Output.ToString());
         Assert.Null(Find<Transform>("Tr_ItemGrid"));
         Assert.Equal(1, Time.timeScale);
