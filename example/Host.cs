@@ -43,8 +43,8 @@ public static class Host
         return true;
     }
 
-    /// <summary>Each active text, input field and slider, then each hole, the menu's preview too,
-    /// with where it stands on the ground (x, z).</summary>
+    /// <summary>Each active text, input field and slider, then each hole (the menu's preview too),
+    /// car and person, with where it stands on the ground (x, z).</summary>
     public static string Show()
     {
         var screen = new StringBuilder();
@@ -55,9 +55,12 @@ public static class Host
         }
         foreach (var hole in Object.FindObjectsOfType<BasePlayer>().OrderByDescending(h => h.Score))
         {
-            var at = hole.transform.position;
-            screen.AppendLine($"hole {hole.name}: level {hole.HoleLevel}, score {hole.Score}, radius {hole.HoleRadius}, colour {hole.HoleColor}, at {at.x:0.0},{at.z:0.0}{(hole.IsDead ? ", dead" : "")}");
+            screen.AppendLine($"hole {hole.name}: level {hole.HoleLevel}, score {hole.Score}, radius {hole.HoleRadius}, colour {hole.HoleColor}, at {Ground(hole)}{(hole.IsDead ? ", dead" : "")}");
         }
+        foreach (var car in Object.FindObjectsOfType<CarActor>()) screen.AppendLine($"car {car.name}: {car.currentState} at {Ground(car)}");
+        foreach (var person in Object.FindObjectsOfType<PersonActor>()) screen.AppendLine($"person {person.name}: {person.currentState} at {Ground(person)}");
         return screen.ToString();
     }
+
+    private static string Ground(Component c) => $"{c.transform.position.x:0.0},{c.transform.position.z:0.0}";
 }
