@@ -1,6 +1,5 @@
 // The scene that Unity would load, built in code (engine scenes are not written): the game's
-// start, a camera rig, a small city with roads, traffic, a pedestrian route and buildings, and the
-// garbage collector below the map.
+// start, a camera rig, and a small city with roads, traffic, a pedestrian route and buildings.
 using System.Collections.Generic;
 using BlackHole;
 using KEngine;
@@ -93,11 +92,6 @@ public static class CityScene
             building.AddComponent<Rigidbody>();
             building.AddComponent<BaseBuilding>();
         }
-
-        var garbage = Child(city, "HoleGarbageCollect", new Vector3(0, -40, 0));
-        garbage.transform.localScale = new Vector3(400, 10, 400);
-        garbage.AddComponent<BoxCollider>().isTrigger = true;
-        garbage.AddComponent<HoleGarbageCollect>().garbageNameSet = new List<string> { "(Clone)" };
 
         sceneMgr.FollowCamera = follow;
         sceneMgr.SceneTools = Child(world, "SceneTools", Vector3.zero).transform;

@@ -133,10 +133,11 @@ public class CityTests : GameTest
         Host.Wait(3);
         Assert.Equal(EPersonState.Walk, person.currentState);
 
-        // Fallen into the collector below the map, the person is gone; the next comes 3 s later.
-        person.transform.position = new Vector3(0, -40, 0);
+        // Swallowed, the person is destroyed by the collector at the hole's mouth; the next comes 3 s later.
+        player.transform.position = person.transform.position;
         Host.Wait(Host.FrameTime);
         Assert.True(person == null);
+        player.transform.position = new Vector3(-500, 0, 0);
         Host.Wait(2.5f);
         Assert.Empty(Object.FindObjectsOfType<PersonActor>());
         Host.Wait(1);

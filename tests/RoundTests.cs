@@ -188,6 +188,8 @@ public class RoundTests : GameTest
         var swallowed = sceneMgr.Buildings.GetChild(0).gameObject;
         swallowed.SetActive(false);
         Host.Wait(119);
+        ParkRobots();
+        player.transform.position = new Vector3(-500, 0, -500);
         player.Score = 500;
         player.LouCount = 3;
         player.CarCount = 2;
