@@ -128,7 +128,9 @@ public class RoundTests : GameTest
     [Fact]
     public void RobotsHeadForWhatTheyCanSwallow()
     {
-        StartRound();
+        // A player named like a robot keeps the name to itself.
+        var sceneMgr = StartRound("Pulsar");
+        Assert.Equal(6, PlayerPool.GetPlayers().Select(p => p.name).Distinct().Count());
         var robot = Robots()[0];
         // With nothing left to chase, a robot asks the pool again.
         robot.ChaseBuildings.Clear();
@@ -141,6 +143,16 @@ public class RoundTests : GameTest
         var before = Vector3.Distance(nearest.position, robot.transform.position);
         Host.Wait(0.2f);
         Assert.True(!nearest.gameObject.activeSelf || Vector3.Distance(nearest.position, robot.transform.position) < before);
+
+        // With nothing at all left to chase, it keeps moving from place to place.
+        foreach (var building in sceneMgr.Buildings.GetComponentsInChildren<BaseBuilding>()) building.gameObject.SetActive(false);
+        robot.ChaseBuildings.Clear();
+        for (var second = 0; second < 10; second++)
+        {
+            var from = robot.transform.position;
+            Host.Wait(1);
+            Assert.True(Vector3.Distance(from, robot.transform.position) > 1);
+        }
     }
 
     [Fact]

@@ -8,6 +8,8 @@ namespace BlackHole
     /// </summary>
     public class Robot : BasePlayer
     {
+        private Vector3 _wanderPoint;
+
         protected override void Update()
         {
             base.Update();
@@ -22,14 +24,23 @@ namespace BlackHole
                 ChaseBuildings = BuildingPool.GetEateBuildings(HoleLevel);
             }
             var target = ChaseBuildings.OrderBy(b => Vector3.Distance(b.position, transform.position)).FirstOrDefault();
-            if (target == null)
-            {
-                return;
-            }
-
-            var dir = target.position - transform.position;
+            var dir = (target != null ? target.position : Wander()) - transform.position;
             dir.y = 0;
             transform.position += dir.normalized * MoveSpeed * Time.deltaTime;
+        }
+
+        // With nothing left to chase, it heads for a random building's place in the city, and for
+        // another once there, until BuildingPool gives it something.
+        private Vector3 Wander()
+        {
+            var dir = _wanderPoint - transform.position;
+            dir.y = 0;
+            if (dir.magnitude < 1)
+            {
+                var buildings = SceneMgr.Instance.Buildings;
+                _wanderPoint = buildings.GetChild(Random.Range(0, buildings.childCount)).position;
+            }
+            return _wanderPoint;
         }
     }
 }

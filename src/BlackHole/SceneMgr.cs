@@ -1,3 +1,4 @@
+using System.Linq;
 using KEngine;
 using KEngine.UI;
 using UnityEngine;
@@ -35,13 +36,15 @@ namespace BlackHole
         {
             Player = CreateHole<Player>(PlayerPrefs.GetString("PlayerName"), PlayerPrefs.GetInt("CurSkin"), 10, SceneTools.position);
 
-            // Robots take consecutive names from a random place in the name list.
-            int first = Random.Range(0, ConfigMgr.Names.Length);
+            // Robots take consecutive names from a random place in the name list, which leaves the
+            // player's name out.
+            var names = ConfigMgr.Names.Select(n => n.Trim()).Where(n => n != Player.name).ToArray();
+            int first = Random.Range(0, names.Length);
             int index = 0;
             foreach (var row in ConfigMgr.ClassicRobotConfig.Values)
             {
                 // Columns: 0 id, 1 skin, 2 and 3 the x and z the robot starts around.
-                var holeName = ConfigMgr.Names[(first + index) % ConfigMgr.Names.Length].Trim();
+                var holeName = names[(first + index) % names.Length];
                 var position = new Vector3(int.Parse(row[2]), 0, int.Parse(row[3]));
                 CreateHole<Robot>(holeName, int.Parse(row[1]), 11 + index, position);
                 index++;
