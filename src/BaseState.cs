@@ -19,8 +19,4 @@ public class BaseState
     public virtual void OnUpdate()
     {
     }
-
-    public virtual void OnExit()
-    {
-    }
 }

@@ -26,10 +26,6 @@ public class Machine
     /// </summary>
     public void ChangeState(string key)
     {
-        if (m_currentState != null)
-        {
-            m_currentState.OnExit();
-        }
         m_currentState = m_states[key];
         m_currentState.OnEnter();
     }

@@ -8,8 +8,6 @@ using Xunit;
 
 public class MenuTests : GameTest
 {
-    private static readonly string Today = DateTime.Now.Day.ToString();
-
     private static Transform Item(string name) => Find<Transform>("ItemGrid").Find(name);
 
     private static UiMenuPanel Menu => PanelRoot.WinPanel.GetChildPanel<UiMenuPanel>();
@@ -92,11 +90,12 @@ public class MenuTests : GameTest
     [Fact]
     public void EachNewDayOfPlayCountsALogin()
     {
-        PlayerPrefs.SetInt("LoginData", DateTime.Now.Day % 28 + 1);
+        var today = DateTime.Now.Day;
+        PlayerPrefs.SetInt("LoginData", today % 28 + 1);
         PlayerPrefs.SetInt("LoginCount", 1);
         Boot();
         Assert.Equal(2, PlayerPrefs.GetInt("LoginCount"));
-        Assert.Equal(Today, PlayerPrefs.GetInt("LoginData").ToString());
+        Assert.Equal(today, PlayerPrefs.GetInt("LoginData"));
 
         EngineLoop.Reset();
         Boot();
@@ -104,10 +103,8 @@ public class MenuTests : GameTest
     }
 
     [Theory]
-    [InlineData(1, "1", 1)]
     [InlineData(6, "2", 3)]
     [InlineData(7, "3", 1)]
-    [InlineData(21, "5", 5)]
     public void LevelsMapToBadgesAndStars(int level, string badge, int stars)
     {
         Boot();

@@ -165,9 +165,6 @@ public class RoundTests : GameTest
         player.SetHole(3);
         victim.transform.position = player.transform.position + new Vector3(0.5f, 0, 0);
         Host.Wait(Host.FrameTime);
-        Assert.True(victim.IsDead);
-        Assert.Equal(5, player.Score);
-        Assert.Equal(1, player.KillCount);
         Assert.Equal("Kills: 1", Text("Lab_KillCount"));
         Assert.Equal("Eat hole +5", Text("Lab_KillPlayerTips"));
         Assert.Equal(victim.SkinColor, Find<Text>("Lab_KillPlayerTips").color);

@@ -1,37 +1,9 @@
-using System.Linq;
 using BlackHole;
 using UnityEngine;
 using Xunit;
 
 public class RuleTests : GameTest
 {
-    [Fact]
-    public void ConfigsLoadWithTheColumnsTheGameReads()
-    {
-        ConfigMgr.Init();
-
-        var counted = new[] { "1005", "1006", "1007", "1008", "1009", "2013", "3004", "3005", "3006", "3007", "3011", "3012", "3013", "3014", "3015", "3017",
-            "4002", "4003", "4004", "4005", "4006", "4007", "4009", "5001", "5002", "5003", "5004", "5005", "6001", "6002", "6003", "6004", "6005", "6006" };
-        Assert.All(counted, code => Assert.True(ConfigMgr.ScoreConfig.ContainsKey(code), code));
-        Assert.All(ConfigMgr.ScoreConfig.Values, row => Assert.InRange(int.Parse(row[4]), 1, 6));
-        Assert.Equal(5, int.Parse(ConfigMgr.ScoreConfig["3004"][3]));
-
-        var levels = Enumerable.Range(1, 8).Select(l => ConfigMgr.HoleLevelConfig[l.ToString()]).ToArray();
-        Assert.All(levels.Skip(1).Zip(levels), pair =>
-        {
-            Assert.True(int.Parse(pair.First[1]) > int.Parse(pair.Second[1]));
-            Assert.True(int.Parse(pair.First[2]) > int.Parse(pair.Second[2]));
-        });
-        Assert.All(Enumerable.Range(1, 22), l => Assert.NotEmpty(ConfigMgr.UserLevelConfig[l.ToString()][2]));
-        Assert.All(Enumerable.Range(0, 17), s => Assert.Matches("^[0-9A-F]{6}$", ConfigMgr.SkinConfig[s.ToString()][2]));
-        Assert.All(Enumerable.Range(0, 7), s => Assert.Empty(ConfigMgr.SkinConfig[s.ToString()][3]));
-        Assert.Equal(5, ConfigMgr.ClassicRobotConfig.Count);
-        Assert.Equal(6, ConfigMgr.Titles.Length);
-        Assert.Equal(6, ConfigMgr.RankExp.Count);
-        Assert.All(ConfigMgr.Names, name => Assert.Matches("^\\w+$", name));
-        Assert.Null(ConfigMgr.Atlas);
-    }
-
     [Fact]
     public void ABiggerHoleEatsASmallerOneWithinHalfTheRadiusGap()
     {

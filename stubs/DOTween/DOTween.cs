@@ -24,8 +24,6 @@ namespace DG.Tweening
 
     public enum LogBehaviour
     {
-        Default,
-        Verbose,
         ErrorsOnly
     }
 
@@ -125,7 +123,7 @@ namespace DG.Tweening
             return this;
         }
 
-        public float Duration(bool includeLoops = true) => includeLoops ? FullDuration : LoopDuration;
+        public float Duration() => FullDuration;
 
         /// <summary>A nested tween is shown from the moment the sequence first reaches it, and only
         /// while its own time changes, so a finished one does not overwrite a later one.</summary>

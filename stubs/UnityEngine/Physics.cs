@@ -45,7 +45,6 @@ namespace UnityEngine
     {
         public Collider collider { get; }
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
 
         internal Collision(Collider other) => collider = other;
     }
@@ -54,8 +53,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Transform transform => collider.transform;
-        public float distance { get; internal set; }
-        public Vector3 point { get; internal set; }
     }
 
     public static class Physics
@@ -130,7 +127,7 @@ namespace UnityEngine
                 }
                 if (near >= 0 && near <= far && near <= maxDistance)
                 {
-                    hits.Add(new RaycastHit { collider = collider, distance = near, point = origin + dir * near });
+                    hits.Add(new RaycastHit { collider = collider });
                 }
             }
             return hits.ToArray();
