@@ -249,9 +249,9 @@ public class CarMapManager : UnitySingleton<CarMapManager>
                 break;
         }
 
-        // The loop starts at 1, so the first direction is kept even if the node does not allow it;
-        // the list is never empty.
-        for (int i = 1; i < list.Count; i++)
+        // A direction the node does not allow is removed while another is left; where the node
+        // allows neither, the first stays, so the list is never empty and the car turns at the edge.
+        for (int i = list.Count - 1; i >= 0; i--)
         {
             EDirection item = list[i];
             bool is_in = false;
@@ -265,10 +265,9 @@ public class CarMapManager : UnitySingleton<CarMapManager>
             }
 
             // 不在当前可行的方向集中，去掉该项
-            if (!is_in)
+            if (!is_in && list.Count > 1)
             {
                 list.RemoveAt(i);
-                i--;
             }
         }
 

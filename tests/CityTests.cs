@@ -61,8 +61,8 @@ public class CityTests : GameTest
 
         // Node11 leaves along z or x, into either lane of the next node.
         Assert.Equal(new[] { "1,2:Node01", "1,2:Node11", "2,1:Node10", "2,1:Node11" }, Outcomes(1, 1, ERoadPartType.Node11));
-        // At the top edge the z exit turns within the node; the top-right corner takes cars from the left on Node10 only.
-        Assert.Equal(new[] { "1,2:Node01", "2,2:Node10" }, Outcomes(1, 2, ERoadPartType.Node11));
+        // At the top edge the closed z exit is never taken; the top-right corner takes cars from the left on Node10 only.
+        Assert.Equal(new[] { "2,2:Node10" }, Outcomes(1, 2, ERoadPartType.Node11));
         // In the bottom-left corner Node00 can only turn.
         Assert.Equal(new[] { "0,0:Node10" }, Outcomes(0, 0, ERoadPartType.Node00));
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using BlackHole;
 using KEngine.UI;
@@ -100,6 +101,16 @@ public class MenuTests : GameTest
         EngineLoop.Reset();
         Boot();
         Assert.Equal(2, PlayerPrefs.GetInt("LoginCount"));
+
+        // A device whose dates are written with dots counts the day the same way.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        PlayerPrefs.SetInt("LoginData", today % 28 + 1);
+        EngineLoop.Reset();
+        Boot();
+        CultureInfo.CurrentCulture = culture;
+        Assert.Equal(3, PlayerPrefs.GetInt("LoginCount"));
+        Assert.Equal(today, PlayerPrefs.GetInt("LoginData"));
     }
 
     [Theory]
@@ -147,6 +158,14 @@ public class MenuTests : GameTest
         Menu.Mediator.AddExp(2500);
         Assert.Equal(23, PlayerPrefs.GetInt("PlayerLevel"));
         Assert.Equal(1300, PlayerPrefs.GetInt("PlayerCurExp"));
+        Assert.Equal(1200, Menu.Mediator.UpLevelNeedExp);
+
+        // Started again at that level, the threshold is the same.
+        EngineLoop.Reset();
+        PlayerPrefs.SetInt("PlayerCurExp", 0);
+        Boot();
+        Menu.Mediator.AddExp(0);
+        Assert.Equal(23, PlayerPrefs.GetInt("PlayerLevel"));
         Assert.Equal(1200, Menu.Mediator.UpLevelNeedExp);
     }
 }

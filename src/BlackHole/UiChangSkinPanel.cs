@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using KEngine;
 using KEngine.UI;
 using UnityEngine;
@@ -122,7 +123,7 @@ namespace BlackHole
         {
             // Only the day of the month is kept, so logins on, say, the 5th of two months in a row
             // count once. Any change of day number counts as a new login day, even across months.
-            string curTime = DateTime.Now.ToString("M/d/yy");
+            string curTime = DateTime.Now.ToString("M/d/yy", CultureInfo.InvariantCulture);
             string[] timeArray = curTime.Split('/');
             int day = int.Parse(timeArray[1]);
 

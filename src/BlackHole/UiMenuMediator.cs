@@ -1,3 +1,4 @@
+using System.Linq;
 using KEngine;
 using KEngine.UI;
 using UnityEngine;
@@ -41,11 +42,16 @@ namespace BlackHole
             }
             CurExp = PlayerPrefs.GetInt("PlayerCurExp", 0);
 
-            // If the level has no config row, UpLevelNeedExp stays 0 and Bedge stays null.
+            // If the level has no config row, the last row's threshold is kept, as AddExp does, and
+            // Bedge stays null.
             if (ConfigMgr.UserLevelConfig.ContainsKey(Level.ToString()))
             {
                 UpLevelNeedExp = int.Parse(ConfigMgr.UserLevelConfig[Level.ToString()][1]);
                 Bedge = ConfigMgr.UserLevelConfig[Level.ToString()][2];
+            }
+            else
+            {
+                UpLevelNeedExp = int.Parse(ConfigMgr.UserLevelConfig.Values.Last()[1]);
             }
 
             _uiMenuPanel.UpdatePlayerInfo(Level, CurExp, UpLevelNeedExp);
