@@ -13,6 +13,9 @@ public class PersonActor : BaseActor
     /// </summary>
     public List<Vector3> wayList { get; private set; }
 
+    // The waypoint being headed for, shared by walking and running.
+    public int wayIndex;
+
     public EPersonState currentState;
     public EPersonState previousState;
 

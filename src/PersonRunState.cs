@@ -12,7 +12,7 @@ public class PersonRunState : PersonBaseState {
         base.personActor.CrossFade("Run", .2f);
     }
 
-    int wayIndex = 0;
+    int wayIndex { get { return personActor.wayIndex; } set { personActor.wayIndex = value; } }
     public override void OnUpdate()
     {
         base.OnUpdate();

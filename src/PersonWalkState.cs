@@ -12,7 +12,7 @@ public class PersonWalkState : PersonBaseState
         base.personActor.CrossFade("Walk", .2f);
     }
 
-    int wayIndex = 0;
+    int wayIndex { get { return personActor.wayIndex; } set { personActor.wayIndex = value; } }
     public override void OnUpdate()
     {
         base.OnUpdate();

@@ -45,7 +45,9 @@ public class ScrollRectOnCenter : ScrollRect
     public override void OnDrag(UnityEngine.EventSystems.PointerEventData eventData)
     {
         base.OnDrag(eventData);
-        // Each drag frame resets the wait, so centring counts only from the moment the drag ends.
+        // Each drag frame drops a centring armed by an earlier drag, so centring counts only from
+        // the moment this drag ends.
+        _stopScrollCallback = null;
         _scrolledTime = 0;
         IsDrag = true;
     }

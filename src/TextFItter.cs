@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Copies the child label's text into this label each frame and shifts left by half its width plus
-/// 10.
+/// Copies the child label's text into this label each frame and shifts it left of its start position
+/// by half its width plus 10.
 /// </summary>
 public class TextFitter : MonoBehaviour
 {
@@ -30,8 +30,8 @@ public class TextFitter : MonoBehaviour
         if (_childLab != null)
         {
             _lab.text = _childLab.text;
-            // For example, a width of 200 puts the label at local x -110.
-            transform.localPosition = -new Vector3(_lab.GetComponent<RectTransform>().sizeDelta.x / 2 + 10, 0, 0);
+            // For example, a width of 200 puts the label 110 left of its start position.
+            transform.localPosition = _startPosition - new Vector3(_lab.GetComponent<RectTransform>().sizeDelta.x / 2 + 10, 0, 0);
         }
 
     }

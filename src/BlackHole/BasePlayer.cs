@@ -86,6 +86,7 @@ namespace BlackHole
                     if (item.HoleRadius > HoleRadius)
                     {
                         IsKilled(item);
+                        break;
                     }
                     else
                     {
