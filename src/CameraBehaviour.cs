@@ -52,8 +52,8 @@ public class CameraBehaviour : MonoBehaviour
 
 		if (arrowPrefab == null) arrowPrefab = Resources.Load<GameObject>("Prefabs/Arrow");
 
-		EventControl.AddListener<int>(this, "GameStart", OnGameStart);
-		EventControl.AddListener(this, "GameOver", OnGameOver);
+		EventControl.AddListener<int>(this, BlackHole.MesgEvent.Game_Start, OnGameStart);
+		EventControl.AddListener(this, BlackHole.MesgEvent.Game_Over, OnGameOver);
 
 		_canvasRT = KEngine.UiRoot.uiRoot.UiCanvas.Canvas.GetComponent<RectTransform>();
 	}

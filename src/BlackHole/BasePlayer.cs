@@ -145,8 +145,8 @@ namespace BlackHole
             // Holes are told apart by GameObject name, so every hole needs a unique name.
             if (player.gameObject.name == SceneMgr.Instance.Player.gameObject.name )
             {
-                EventControl.Dispatch(this, "ScoreUpdate", score);
-                EventControl.Dispatch(this, "KillPlayer", score,this);
+                EventControl.Dispatch(this, MesgEvent.Game_ScoreUpdate, score);
+                EventControl.Dispatch(this, MesgEvent.Game_KillPlayer, score,this);
             }
 
             if (gameObject.name == SceneMgr.Instance.Player.gameObject.name)
@@ -209,7 +209,7 @@ namespace BlackHole
                     Score += addScore;
                     if (gameObject.name == SceneMgr.Instance.Player.gameObject.name)
                     {
-                        EventControl.Dispatch(this, "ScoreUpdate", addScore);
+                        EventControl.Dispatch(this, MesgEvent.Game_ScoreUpdate, addScore);
                     }
 
                     // Code 1008 counts both as police and as a person.

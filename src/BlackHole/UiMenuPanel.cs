@@ -49,7 +49,7 @@ namespace BlackHole
                 // The name is saved only when the game starts, not while it is being typed.
                 PlayerPrefs.SetString("PlayerName", InputName.text);
 
-                EventControl.Dispatch(this, "GameStart", 1);
+                EventControl.Dispatch(this, MesgEvent.Game_Start, 1);
                 Mediator.Player.gameObject.SetActive(false);
 
                 PanelRoot.WinPanel.NewChildPanel<UiPlayPanel>("UI/UiPlayPanel").Show();

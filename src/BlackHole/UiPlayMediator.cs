@@ -51,10 +51,10 @@ namespace BlackHole
             // One Timer serves both the start countdown and the round timer; the countdown cancels
             // it before DownTime restarts it.
             _downTimer = gameObject.AddComponent<Timer>();
-            EventControl.AddListener<int>(this, "ScoreUpdate", FlapText);
-            EventControl.AddListener<int, BasePlayer>(this, "KillPlayer", KillPlayer);
-            EventControl.AddListener(this, "HoleUp", HoleUp);
-            EventControl.AddListener<BasePlayer>(this, "IsDead", IsDead);
+            EventControl.AddListener<int>(this, MesgEvent.Game_ScoreUpdate, FlapText);
+            EventControl.AddListener<int, BasePlayer>(this, MesgEvent.Game_KillPlayer, KillPlayer);
+            EventControl.AddListener(this, MesgEvent.Game_HoleUp, HoleUp);
+            EventControl.AddListener<BasePlayer>(this, MesgEvent.Game_IsDead, IsDead);
             // The countdown starts here, not in Start, so the HUD corners are hidden before the
             // first frame is drawn.
             StartGame();
@@ -207,7 +207,7 @@ namespace BlackHole
                         // frozen.
                         _uiPlayPanel.CloseImmediate(false);
                         PanelRoot.WinPanel.NewChildPanel<UiSettlementPanel>("UI/UiSettlementPanel", LoadType.Resources).Show();
-                        EventControl.Dispatch(this, "GameOver");
+                        EventControl.Dispatch(this, MesgEvent.Game_Over);
                         Time.timeScale = 0;
                     }
                 });
