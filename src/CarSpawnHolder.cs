@@ -1,4 +1,3 @@
-using KEngine;
 using UnityEngine;
 
 /// <summary>
@@ -24,13 +23,13 @@ public class CarSpawnHolder : MonoBehaviour
             return;
         }
 
-        if (!UnitySingleton<CarMapManager>.Instance.enableCarAI)
+        if (!CarMapManager.Instance.enableCarAI)
         {
             return;
         }
 
         addTime += Time.deltaTime;
-        if (addTime > UnitySingleton<CarMapManager>.Instance.spawnIntervalTime)
+        if (addTime > CarMapManager.Instance.spawnIntervalTime)
         {
             addTime = 0;
             SpawnCar();
@@ -42,6 +41,6 @@ public class CarSpawnHolder : MonoBehaviour
     /// </summary>
     private void SpawnCar()
     {
-        UnitySingleton<CarMapManager>.Instance.SpawnCar(m_roadNode);
+        CarMapManager.Instance.SpawnCar(m_roadNode);
     }
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using BlackHole;
-using KEngine;
 using UnityEngine;
 
 /// <summary>
@@ -47,7 +46,7 @@ public class PersonActor : BaseActor
 
         timer += Time.deltaTime;
         // 进行间隔性的判定
-        if (timer >= UnitySingleton<CarMapManager>.Instance.spawnIntervalTime)
+        if (timer >= CarMapManager.Instance.spawnIntervalTime)
         {
             timer = 0f;
             // 获取玩家列表

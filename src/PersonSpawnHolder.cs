@@ -1,5 +1,4 @@
 using BlackHole;
-using KEngine;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -49,7 +48,7 @@ public class PersonSpawnHolder : MonoBehaviour
                 m_target.gameObject.AddComponent<BaseBuilding>();
             }
             m_target.Initialize(posList);
-            m_target.transform.SetParent(UnitySingleton<CarMapManager>.Instance.personParent);
+            m_target.transform.SetParent(CarMapManager.Instance.personParent);
         }
 
 
@@ -76,7 +75,7 @@ public class PersonSpawnHolder : MonoBehaviour
                     m_target.gameObject.AddComponent<BaseBuilding>();
                 }
                 m_target.Initialize(posList);
-                m_target.transform.SetParent(UnitySingleton<CarMapManager>.Instance.personParent);
+                m_target.transform.SetParent(CarMapManager.Instance.personParent);
             }
         }
     }

@@ -40,7 +40,7 @@ namespace BlackHole
                     transform2.GetChildByName("BlockImage").gameObject.SetActive(true);
                     transform2.GetImageByName("BlockImage").color = new Color(tmpPlayer.SkinColor.r, tmpPlayer.SkinColor.g, tmpPlayer.SkinColor.b, 0.47058824f);
                     transform2.GetTextByName("LabScore").color = Color.white;
-                    UnitySingleton<SceneMgr>.Instance.lastRank = i + 1;
+                    SceneMgr.Instance.lastRank = i + 1;
                     // Each SkinNN key stores the best count ever reached, so a weaker round never
                     // lowers it.
                     if (PlayerPrefs.GetInt("Skin12") < tmpPlayer.LouCount)
