@@ -69,7 +69,7 @@ namespace BlackHole
 
         private void StartGame()
         {
-            Text labDownTime = this.transform.GetTextByName("Lab_StartGameDownTime");
+            Text labStartGameDownTime = this.transform.GetTextByName("Lab_StartGameDownTime");
             TopLeft.SetActive(false);
             TopRight.SetActive(false);
             this.transform.Find("Obj_StartGame").gameObject.SetActive(true);
@@ -77,7 +77,7 @@ namespace BlackHole
             // timer takes over on the same Timer.
             _downTimer.StartInvokeRepeating(4, 1, () =>
             {
-                labDownTime.text = (4 - _downTimer.CurrentTime).ToString();
+                labStartGameDownTime.text = (4 - _downTimer.CurrentTime).ToString();
                 if (_downTimer.CurrentTime > 3)
                 {
                     _downTimer.CancelInvoke();
@@ -155,20 +155,20 @@ namespace BlackHole
 
         private void UpdateItemInfo(int cnt, Transform tr, BasePlayer tmpPlayer)
         {
-            Text textByName = tr.GetTextByName("LabScore");
-            textByName.text = cnt + 1 + " - " + tmpPlayer.Score + "pts  " + tmpPlayer.PlayerName;
+            Text labScore = tr.GetTextByName("LabScore");
+            labScore.text = cnt + 1 + " - " + tmpPlayer.Score + "pts  " + tmpPlayer.PlayerName;
             if (tmpPlayer.PlayerName == PlayerPrefs.GetString("PlayerName"))
             {
                 tr.GetChildByName("ColorImage").gameObject.SetActive(true);
                 // Local player row: skin color at about 70% alpha as a backdrop, with white text
                 // on top.
                 tr.GetImageByName("ColorImage").color = new Color(tmpPlayer.SkinColor.r, tmpPlayer.SkinColor.g, tmpPlayer.SkinColor.b, 0.7058824f);
-                textByName.color = Color.white;
+                labScore.color = Color.white;
             }
             else
             {
                 tr.GetChildByName("ColorImage").gameObject.SetActive(false);
-                textByName.color = tmpPlayer.SkinColor;
+                labScore.color = tmpPlayer.SkinColor;
             }
         }
 

@@ -20,15 +20,15 @@ namespace BlackHole
         private void ShowPlayersRank()
         {
             gameObject.GetTextByName("Lab_Title").text = "吃鸡狂魔";
-            Transform child = transform.GetChildByName("Tr_ItemGrid");
+            Transform trItemGrid = transform.GetChildByName("Tr_ItemGrid");
             // Rows are found by child names "0", "1" and so on, and row i shows PlayerPool entry
             // i. There must be at least as many players as rows.
-            for (int i = 0; i < child.childCount; i++)
+            for (int i = 0; i < trItemGrid.childCount; i++)
             {
-                Transform transform2 = child.Find(i + "");
+                Transform trItem = trItemGrid.Find(i + "");
                 BasePlayer tmpPlayer = PlayerPool.GetPlayers()[i];
-                transform2.GetTextByName("LabScore").text = tmpPlayer.Score + $"pts  {tmpPlayer.PlayerName}";
-                transform2.GetTextByName("LabScore").color = tmpPlayer.SkinColor;
+                trItem.GetTextByName("LabScore").text = tmpPlayer.Score + $"pts  {tmpPlayer.PlayerName}";
+                trItem.GetTextByName("LabScore").color = tmpPlayer.SkinColor;
                 if (tmpPlayer.PlayerName == PlayerPrefs.GetString("PlayerName"))
                 {
                     // The title depends on the local player's place; ConfigMgr.Titles needs an
@@ -37,9 +37,9 @@ namespace BlackHole
                     int maxScore = PlayerPrefs.GetInt("MaxScore", 0);
                     if (maxScore < tmpPlayer.Score)
                         PlayerPrefs.SetInt("MaxScore", tmpPlayer.Score);
-                    transform2.GetChildByName("BlockImage").gameObject.SetActive(true);
-                    transform2.GetImageByName("BlockImage").color = new Color(tmpPlayer.SkinColor.r, tmpPlayer.SkinColor.g, tmpPlayer.SkinColor.b, 0.47058824f);
-                    transform2.GetTextByName("LabScore").color = Color.white;
+                    trItem.GetChildByName("BlockImage").gameObject.SetActive(true);
+                    trItem.GetImageByName("BlockImage").color = new Color(tmpPlayer.SkinColor.r, tmpPlayer.SkinColor.g, tmpPlayer.SkinColor.b, 0.47058824f);
+                    trItem.GetTextByName("LabScore").color = Color.white;
                     SceneMgr.Instance.lastRank = i + 1;
                     // Each SkinNN key stores the best count ever reached, so a weaker round never
                     // lowers it.
@@ -55,7 +55,7 @@ namespace BlackHole
                         PlayerPrefs.SetInt("Skin16", tmpPlayer.KillCount);
                     // Experience is read from the row's LabWjx text; int.Parse throws if that text
                     // is not a whole number.
-                    int exp = int.Parse(transform2.GetTextByName("LabWjx").text);
+                    int exp = int.Parse(trItem.GetTextByName("LabWjx").text);
                     PanelRoot.WinPanel.GetChildPanel<UiMenuPanel>().Mediator.AddExp(exp);
                 }
             }
