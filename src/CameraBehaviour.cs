@@ -118,10 +118,9 @@ public class CameraBehaviour : MonoBehaviour
 		Vector3 end = _player.position + rayOffset;
 		Vector3 dir = end - _transform.position;
 		float distance = Vector3.Distance(_transform.position, end);
-		float real = distance;
 		// The ray stops at distancePercent of the way. At 80 and a distance of 50 it reaches 40,
 		// so the player's own surroundings do not fade.
-		float fakeDis = real / 100 * distancePercent;
+		float fakeDis = distance / 100 * distancePercent;
 		Vector3 newEnd = _transform.position + fakeDis / distance * dir;
 		float realDis = Vector3.Distance(_transform.position, newEnd);
 

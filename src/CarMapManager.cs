@@ -303,7 +303,7 @@ public class CarMapManager : UnitySingleton<CarMapManager>
         }
 
         Transform prefab = prefabArray[Random.Range(0, prefabArray.Length)];
-        return (Instantiate(prefab)).gameObject;
+        return Instantiate(prefab).gameObject;
     }
 
     //筛选创建列表里面啊，消失的物体
@@ -397,9 +397,8 @@ public class CarMapManager : UnitySingleton<CarMapManager>
         {
             return 0;
         }
-        // Keeps the sign only: ±1.
-        float temp = source / Mathf.Abs(source);
-        return temp * len;
+        // source / |source| keeps the sign only: ±1.
+        return source / Mathf.Abs(source) * len;
     }
 
     private void OnDisable()

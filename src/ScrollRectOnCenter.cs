@@ -86,7 +86,7 @@ public class ScrollRectOnCenter : ScrollRect
         {
             Transform trans = GridLayoutGroup.transform.GetChild(i);
 
-            float dis1 = (Vector3.Distance(trans.position, transform.position));
+            float dis1 = Vector3.Distance(trans.position, transform.position);
             if (dis > dis1)
             {
                 dis = dis1;

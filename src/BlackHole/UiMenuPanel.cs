@@ -90,7 +90,7 @@ namespace BlackHole
 
             // maxExp is 0 when the level has no config row; float division then gives Infinity or
             // NaN, not an exception.
-            ExpSlider.value = (float)curExp / (float)maxExp;
+            ExpSlider.value = (float)curExp / maxExp;
         }
 
         /// <summary>
