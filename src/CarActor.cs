@@ -1,12 +1,9 @@
 using UnityEngine;
 /// <summary>
-/// 小汽车
+/// 小汽车, driven by a state machine that moves it between road parts.
 /// </summary>
 public class CarActor : BaseActor
 {
-    /// <summary>
-    /// Car actor driven by a state machine that moves it between road parts.
-    /// </summary>
     public int ID;
     public int x { get; set; }
     public int y { get; set; }

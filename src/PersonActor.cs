@@ -3,13 +3,10 @@ using BlackHole;
 using UnityEngine;
 
 /// <summary>
-/// 路人
+/// 路人, who walks a route and runs while a live player is within dangerDiatance.
 /// </summary>
 public class PersonActor : BaseActor
 {
-    /// <summary>
-    /// Pedestrian that walks a route and runs while a live player is within dangerDiatance.
-    /// </summary>
     public List<Vector3> wayList { get; private set; }
 
     // The waypoint being headed for, shared by walking and running.

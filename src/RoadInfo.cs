@@ -1,14 +1,11 @@
 using System;
 using UnityEngine;
 /// <summary>
-/// 路口，路段信息块
+/// 路口，路段信息块: marks a target as one of a node's four road parts.
 /// </summary>
 [Serializable]
 public class RoadInfo
 {
-    /// <summary>
-    /// Marks a target as one of a node's four road parts.
-    /// </summary>
     public RoadNode roadNode;
     public ERoadPartType roadPartType;
 
