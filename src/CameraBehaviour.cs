@@ -58,7 +58,7 @@ public class CameraBehaviour : MonoBehaviour
 		_canvasRT = KEngine.UiRoot.uiRoot.UiCanvas.Canvas.GetComponent<RectTransform>();
 	}
 
-	#region MyRegion
+	#region 事件
 
 	private void OnDestroy()
 	{
