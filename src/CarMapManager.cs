@@ -9,7 +9,7 @@ using UnityEngine;
 public class CarCacheInfo
 {
     public GameObject gameObject;
-    public float fitlerTime;
+    public float filterTime;
 }
 
 /// <summary>
@@ -187,10 +187,10 @@ public class CarMapManager : UnitySingleton<CarMapManager>
         return returnInfo;
     }
     //获取目标节点集(根据方向)
-    private RoadNode[] GetRoadNodeToMove(int x, int y, EDirection directoin)
+    private RoadNode[] GetRoadNodeToMove(int x, int y, EDirection direction)
     {
         List<RoadNode> list = new List<RoadNode>();
-        switch (directoin)
+        switch (direction)
         {
             case EDirection.Z:
                 for (; y + 1 < yCount; y++)
@@ -284,7 +284,7 @@ public class CarMapManager : UnitySingleton<CarMapManager>
             foreach (CarCacheInfo info in carCacheList)
             {
                 // A pooled car is reused only after at least 5 seconds in the pool.
-                if (Time.time - info.fitlerTime > 5f)
+                if (Time.time - info.filterTime > 5f)
                 {
                     // Returning right after Remove keeps the foreach from running on the changed
                     // list.
@@ -319,7 +319,7 @@ public class CarMapManager : UnitySingleton<CarMapManager>
             }
             else if (!go.activeSelf)
             {
-                carCacheList.Add(new CarCacheInfo() { fitlerTime = Time.time, gameObject = go });
+                carCacheList.Add(new CarCacheInfo() { filterTime = Time.time, gameObject = go });
                 createCarList.RemoveAt(i);
                 i--;
             }

@@ -3,7 +3,7 @@ using BlackHole;
 using UnityEngine;
 
 /// <summary>
-/// 路人, who walks a route and runs while a live player is within dangerDiatance.
+/// 路人, who walks a route and runs while a live player is within dangerDistance.
 /// </summary>
 public class PersonActor : BaseActor
 {
@@ -20,7 +20,7 @@ public class PersonActor : BaseActor
     private Machine m_machine;
     private Animator m_animator;
 
-    protected float dangerDiatance = 20f;
+    protected float dangerDistance = 20f;
 
     protected override void Awake()
     {
@@ -53,7 +53,7 @@ public class PersonActor : BaseActor
             {
                 for (int i = 0; i < playerList.Count; i++)
                 {
-                    if (playerList[i].IsDead == false && Vector3.Distance(playerList[i].transform.position, transform.position) < dangerDiatance)
+                    if (playerList[i].IsDead == false && Vector3.Distance(playerList[i].transform.position, transform.position) < dangerDistance)
                     {
                         // 进入奔跑状态
                         if (currentState != EPersonState.Run)

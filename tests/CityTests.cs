@@ -186,7 +186,7 @@ public class CityTests : GameTest
         var sceneMgr = Boot();
         var level = sceneMgr.Buildings.GetComponentsInChildren<BaseBuilding>().ToLookup(b => b.name.Substring(0, 4), b => b.Level);
         Assert.Equal(new[] { 1, 2, 3, 4 }, new[] { "1001", "2001", "3011", "4002" }.Select(code => level[code].First()));
-        Assert.Equal(11, BuildingPool.GetEateBuildings(2).Count);
+        Assert.Equal(11, BuildingPool.GetEatableBuildings(2).Count);
 
         var bench = sceneMgr.Buildings.Find("1001_Bench");
         var body = bench.GetComponent<Rigidbody>();
@@ -194,7 +194,7 @@ public class CityTests : GameTest
         Host.Wait(Host.FrameTime);
         Assert.Equal(new Vector3(0, -200, 0), body.addedForce - pulled);
         bench.position = new Vector3(0, 2, 0);
-        Assert.Equal(10, BuildingPool.GetEateBuildings(2).Count);
+        Assert.Equal(10, BuildingPool.GetEatableBuildings(2).Count);
         bench.position = new Vector3(0, -61, 0);
         Host.Wait(Host.FrameTime);
         Assert.False(bench.gameObject.activeSelf);

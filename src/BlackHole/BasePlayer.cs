@@ -277,7 +277,7 @@ namespace BlackHole
             // The hole's scale equals its radius, so the visual size and the kill check stay in
             // step.
             transform.DOScale(Vector3.one * HoleRadius, 0.2f);
-            ChaseBuildings = BuildingPool.GetEateBuildings(level);
+            ChaseBuildings = BuildingPool.GetEatableBuildings(level);
         }
 
         public void ActiveHuangguan(bool state)

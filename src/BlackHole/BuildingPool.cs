@@ -34,7 +34,7 @@ namespace BlackHole
             Log.Warning("count: " + BuildingBuffer.Count);
         }
 
-        public static List<Transform> GetEateBuildings(int level)
+        public static List<Transform> GetEatableBuildings(int level)
         {
             // Entries that are active again are dropped from LockBuildings. The index steps back
             // after each removal so no entry is skipped.

@@ -11,7 +11,7 @@ namespace BlackHole
     {
         public const string BedgePrefix = "dw_0";
         public const string StarHighLight = "icon-tb-wjx01";
-        public const string StarDrakLight = "icon-tb-wjx03";
+        public const string StarDarkLight = "icon-tb-wjx03";
 
         public static SpriteAtlas Atlas;
         public static Dictionary<string, string[]> ScoreConfig = new Dictionary<string, string[]>();

@@ -21,7 +21,7 @@ namespace BlackHole
             ChaseBuildings.RemoveAll(b => b == null || !b.gameObject.activeInHierarchy);
             if (ChaseBuildings.Count == 0)
             {
-                ChaseBuildings = BuildingPool.GetEateBuildings(HoleLevel);
+                ChaseBuildings = BuildingPool.GetEatableBuildings(HoleLevel);
             }
             var target = ChaseBuildings.OrderBy(b => Vector3.Distance(b.position, transform.position)).FirstOrDefault();
             var dir = (target != null ? target.position : Wander()) - transform.position;

@@ -132,7 +132,7 @@ namespace BlackHole
         /// shows the local player only when ranked below them. The local player is matched by name,
         /// so a rival with the same name would also be highlighted.
         /// </summary>
-        public void UpdatePlayerdScore(System.Collections.Generic.List<BasePlayer> list)
+        public void UpdatePlayersScore(System.Collections.Generic.List<BasePlayer> list)
         {
             for (int j = 0; j < list.Count; j++)
             {

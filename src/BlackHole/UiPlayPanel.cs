@@ -17,7 +17,7 @@ namespace BlackHole
         public override void Update()
         {
             base.Update();
-            _mediator.UpdatePlayerdScore(PlayerPool.GetPlayers());
+            _mediator.UpdatePlayersScore(PlayerPool.GetPlayers());
         }
     }
 }
